@@ -1,0 +1,14 @@
+using UnityEngine;
+/// <summary>
+/// 用来制造广告触发
+/// </summary>
+public class ShowAdInvoker : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}
