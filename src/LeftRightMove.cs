@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// 在添加时的位置左右来回移动
+/// </summary>
+public class LeftRightMove : MonoBehaviour
+{
+    public float Distance = 2f;
+    public float Speed = 2f;
+
+    private Vector3 _center;
+    private float _timer;
+
+    void Awake()
+    {
+        _center = transform.position;
+    }
+
+    void Update()
+    {
+        _timer += Time.deltaTime;
+        transform.position = _center + Vector3.right * (Mathf.Sin(_timer * Speed) * Distance);
+    }
+}
