@@ -55,6 +55,12 @@ public class FrontTests : EngineTest
         Engine.Step();
         Assert.True(Printed("[Audio] 开始按钮"));
         Assert.Equal("关卡选择", Scene);
+
+        // Back at the entrance, the new voice and audio managers give way to the kept ones.
+        VoiceManager voices = VoiceManager.Instance;
+        Load("游戏入口", () => Scenes.Entrance(false));
+        Engine.Run(0.1f);
+        Assert.Same(voices, VoiceManager.Instance);
     }
 
     [Fact]
