@@ -6,6 +6,7 @@ public class ShowAdInvoker : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+        UI_ShowAd.Instance.Show(true);
     }
 	
 	// Update is called once per frame
