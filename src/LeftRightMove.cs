@@ -18,6 +18,11 @@ public class LeftRightMove : MonoBehaviour
 
     void Update()
     {
+        // Stops once the destination is sent back, or its slide home would never arrive.
+        if (Game.Instance().destinationCanMove)
+        {
+            return;
+        }
         _timer += Time.deltaTime;
         transform.position = _center + Vector3.right * (Mathf.Sin(_timer * Speed) * Distance);
     }
