@@ -13,6 +13,11 @@ public class ToyCtrl : MoveToTarget_Base
     }
     protected override void OnMouseUp()
     {
+        // A toy already walking away ignores further taps.
+        if (!_isCanMove)
+        {
+            return;
+        }
         // Stops dragging; the toy walks away instead of snapping to a target.
         _isCanMove = false;
 
