@@ -113,4 +113,71 @@ public class SchoolTests : EngineTest
         Engine.Run(0.2f);
         Assert.Equal("名字贴", Scene);
     }
+
+    [Fact]
+    public void NameStickers()
+    {
+        GameObject[] bags = new GameObject[2];
+        Load("名字贴", () =>
+        {
+            Common();
+            GameObject[] clothes = new GameObject[2], sewing = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                bags[i] = new GameObject("Bag" + i);
+                bags[i].transform.position = new Vector3(0, -8);
+                Collider2D spot = Box("Spot", 2, 0, bags[i].transform);
+                Add<SpriteRenderer>("Label", spot.transform).color = new Color(1, 1, 1, 0);
+                Box("Pocket", -1, 0, bags[i].transform).gameObject.tag = "PosCol";
+                Box("Sticker", -4, -3, bags[i].transform).gameObject.AddComponent<MingZiTieCtrl>().Target = spot.gameObject;
+                Engine.Prefab(clothes[i] = new GameObject("Clothe"));
+                Engine.Prefab(sewing[i] = new GameObject("Sewing"));
+            }
+            MingZiTieMgr mgr = Add<MingZiTieMgr>("MingZiTieMgr");
+            Engine.Set(mgr, "_targets", bags.ToArray());
+            Engine.Set(mgr, "_clothes", clothes);
+            Engine.Set(mgr, "_preTarget", sewing);
+        });
+        int comics = 0;
+        MessageCenter.MsgHandler comic = m => comics++;
+        MessageCenter.AddMsgListener("PLAY_GAMEOVER_ANIM", comic);
+        Engine.Step();
+        Assert.True(Printed("[Audio] 名字贴1"));
+        GameObject first = null;
+        for (int i = 0; i < 2; i++)
+        {
+            Engine.Run(1);
+            GameObject bag = bags.Single(b => b != null && b.transform.position.y == 1);
+            Assert.NotEqual(first, bag);
+            first = bag;
+            MingZiTieCtrl sticker = bag.GetComponentInChildren<MingZiTieCtrl>();
+            Drag(sticker, bag.transform.Find("Pocket").position);
+            Assert.True(Printed("[Audio] 失败") && (Printed("[Audio] 名字贴2") || Printed("[Audio] 名字贴3")));
+            Engine.Run(0.4f);
+            Drag(sticker, sticker.Target.transform.position);
+            Assert.Equal(i + 1, Played("放置标签"));
+            Engine.Run(1.1f);
+            Assert.Equal(1, sticker.Target.GetComponentInChildren<SpriteRenderer>().color.a);
+            Engine.Run(1.3f);
+            Assert.True(bag == null);
+        }
+        Assert.NotNull(GameObject.Find("Clothe(Clone)"));
+        Engine.Run(2);
+        Assert.Equal(1, Camera.main.orthographicSize);
+        // The sewing part sends FinishSewing: the camera zooms out, the pair goes and the next comes.
+        for (int i = 0; i < 2; i++)
+        {
+            MessageCenter.DispatchMessage("FinishSewing");
+            Engine.Run(1.1f);
+            Assert.Equal(5.3f, Camera.main.orthographicSize);
+            Assert.Equal(i, Played("闪亮2"));
+            Assert.Equal(i == 0, GameObject.Find("Clothe(Clone)") != null);
+            Engine.Run(2 - i);
+        }
+        Assert.Equal(1, Played("闪亮2"));
+        Assert.Equal(0, comics);
+        Engine.Run(0.5f);
+        Assert.Equal(1, comics);
+        MessageCenter.RemoveMsgListener("PLAY_GAMEOVER_ANIM", comic);
+    }
 }
