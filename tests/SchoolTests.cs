@@ -22,7 +22,7 @@ public class SchoolTests : EngineTest, IDisposable
     /// <summary>Camera, voices, sounds and the hint finger, as each school scene holds them.</summary>
     private static GameObject Common()
     {
-        Add<Camera>("Main Camera").transform.position = new Vector3(0, 0, -10);
+        Add<Camera>("Main Camera");
         Add<VoiceManager>("VoiceManager");
         Add<AudioManager>("AudioManager");
         Finger_Tips tips = Add<Finger_Tips>("Finger_Tips");
