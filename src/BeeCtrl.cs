@@ -100,6 +100,7 @@ public class BeeCtrl : MonoBehaviour
         {
             Debug.Log("失败了");
             GetComponent<Collider2D>().enabled = false;
+            _createCloud.GameOver();
             _bone.animation.Play("Hit", 1);
             MessageCenter.DispatchMessage("GAME_OVER", null);
             Debug.Log("小蜜蜂被砸到音效");

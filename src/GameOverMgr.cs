@@ -45,6 +45,7 @@ public class GameOverMgr : MonoBehaviour {
 
             _isRetry = true;
         });
+        _btnBack.onClick.AddListener(() => SingletonNormal<SceneMgr>.Instance.LoadNextScene("游戏入口"));
 
         _img.sprite = LanguageLocalization.GetSprite("蜜蜂游戏结束UI");
         _img.SetNativeSize();
