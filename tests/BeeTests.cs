@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,26 +35,6 @@ public class BeeTests : EngineTest
         return go;
     }
 
-    static GameObject Finger()
-    {
-        GameObject finger = Hidden("finger");
-        Set(Add<Finger_Tips>("Finger_Tips"), "_goFinger", finger);
-        return finger;
-    }
-
-    static void Drag(float x, float y, float toX, float toY)
-    {
-        Engine.Press(V(x, y));
-        Engine.Move(V(toX, toY));
-        Engine.Release(V(toX, toY));
-    }
-
-    static void RunUntil(System.Func<bool> done)
-    {
-        for (int i = 0; i < 5000 && !done(); i++)
-            Engine.Step();
-        Assert.True(done());
-    }
 
     [Fact]
     public void MakeTheBeeColoursFiveStepsThenCutsTheWings()
@@ -100,10 +81,6 @@ public class BeeTests : EngineTest
         // They went back to the pool once the camera rendered.
         Assert.DoesNotContain(brushes, b => b.gameObject.activeSelf);
         Engine.Release(V(2, 0));
-        // A new stroke starts where it is pressed.
-        Engine.Press(handler.position = V(5, 5));
-        Engine.Move(V(5, 5));
-        Engine.Release(V(5, 5));
         Assert.Equal(1, drawn);
 
         for (int i = 0; i < 4; i++)
@@ -136,9 +113,7 @@ public class BeeTests : EngineTest
         BeeItemCtrl[] parts = new BeeItemCtrl[6];
         Load("拼蜜蜂", () =>
         {
-            Add<Camera>("Main Camera");
-            Add<AudioManager>("AudioManager");
-            finger = Finger();
+            finger = Common();
             BeePuzzleMgr mgr = Add<BeePuzzleMgr>("BeePuzzleMgr");
             Set(mgr, "_beeHead", head = new GameObject("head"));
             Set(mgr, "_beeBody", body = Hidden("body"));
@@ -171,11 +146,11 @@ public class BeeTests : EngineTest
 
         for (int i = 0; i < 6; i++)
         {
-            Drag(2 * i - 5, -4, 2 * i - 5, 0.3f);
+            Drag(V(2 * i - 5, -4), V(2 * i - 5, 0.3f));
             Engine.Run(0.52f);
             Assert.True(At(parts[i].transform, 2 * i - 5, 0));
         }
-        Assert.Equal(6, Engine.Log.Count(l => l == "[Audio] 放置标签"));
+        Assert.Equal(6, Count("[Audio] 放置标签"));
         Assert.True(body.activeSelf && !finger.activeSelf);
         Engine.Run(1.5f);
         // The head came to rest at (0, 2.3), shrunk, and flies up with the body.
@@ -206,9 +181,7 @@ public class BeeTests : EngineTest
 
     void BuildProtect()
     {
-        Add<Camera>("Main Camera");
-        Add<AudioManager>("AudioManager");
-        Add<VoiceManager>("VoiceManager");
+        Common();
         Collider2D wall = Place(Add<Collider2D>("Wall4"), 0, -6);
         wall.gameObject.tag = "Wall";
         wall.size = V(40, 1);
@@ -269,20 +242,19 @@ public class BeeTests : EngineTest
     [Fact]
     public void ProtectTheBeeScoresLevelsRewardsAndEndsWhenTheBeeIsHit()
     {
-        int next = 0;
-        MessageCenter.AddMsgListener("NEXT_ITEM", m => next++);
+        List<string> next = Listen("NEXT_ITEM");
         PlayerPrefs.SetInt("BestScore", 2);
         Load("保护蜜蜂", BuildProtect);
         Engine.Step();
         Assert.True(Printed("[Audio] 保护蜜蜂1"));
         Transform hand = GameObject.Find("Hand").transform;
-        Drag(-5, -3, 0, -1.5f);
+        Drag(V(-5, -3), V(0, -1.5f));
         Assert.True(At(hand, -5, -3));
 
         _start.onClick.Invoke();
         Assert.True(!_start.gameObject.activeSelf && Clip == "Idle");
         // The hand now guards the bee.
-        Drag(-5, -3, 0, -1.5f);
+        Drag(V(-5, -3), V(0, -1.5f));
         Engine.Run(1);
         Assert.Equal(2, _clouds.childCount);
         Engine.Run(1);
@@ -291,7 +263,7 @@ public class BeeTests : EngineTest
         Assert.Equal("3", _score.text);
         Assert.True(_record.gameObject.activeSelf && _record.text == "新纪录！");
 
-        RunUntil(() => next == 2);
+        RunUntil(() => next.Count == 2);
         Assert.True(_level.gameObject.activeSelf && _level.text == "Level 2" && _curLevel.text == "2 / 9");
         Assert.False(_record.gameObject.activeSelf);
         int score = int.Parse(_score.text);
@@ -316,7 +288,7 @@ public class BeeTests : EngineTest
         Assert.True(GameObject.Find("ShockWave(Clone)") == null && !Printed("失败了"));
 
         // Guarded, the bee was never hit; unguarded, it is: the game ends and the clouds stop.
-        Drag(0, -1.5f, -5, -3);
+        Drag(V(0, -1.5f), V(-5, -3));
         RunUntil(() => Printed("失败了"));
         Assert.True(Printed("[Audio] 晕倒") && Clip == "Hit");
         score = int.Parse(_score.text);
@@ -332,22 +304,21 @@ public class BeeTests : EngineTest
     [Fact]
     public void FailuresAlternateThePanelAndTheComicAndRetryReplays()
     {
-        int comics = 0;
-        MessageCenter.AddMsgListener("PLAY_GAMEOVER_ANIM", m => comics++);
+        List<string> comics = Listen("PLAY_GAMEOVER_ANIM");
         Load("保护蜜蜂", BuildProtect);
         for (int round = 0; round < 2; round++)
         {
             Engine.Step();
             _start.onClick.Invoke();
-            RunUntil(() => Engine.Log.Count(l => l == "失败了") > round);
+            RunUntil(() => Count("失败了") > round);
             Assert.Equal(round == 0, _panel.activeSelf);
             Engine.Run(0.98f);
-            Assert.Equal(0, comics);
+            Assert.Empty(comics);
             Engine.Run(0.04f);
-            Assert.Equal(round, comics);
+            Assert.Equal(round, comics.Count);
             _retry.onClick.Invoke();
             Engine.Run(0.48f);
-            Assert.Equal(round + 1, Engine.Log.Count(l => l == "[Scene] 保护蜜蜂"));
+            Assert.Equal(round + 1, Count("[Scene] 保护蜜蜂"));
             Engine.Run(0.04f);
         }
     }

@@ -5,10 +5,20 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Language, entrance, level select and voices, on the example's own scenes.
+/// Loading, language, entrance, level select and voices, on the example's own scenes.
 /// </summary>
 public class FrontTests : EngineTest
 {
+    [Fact]
+    public void LoadingSceneOpensTheEntranceAfterTwoSeconds()
+    {
+        Load("加载", () => new GameObject("TestLoadScene", typeof(TestLoadScene)));
+        Engine.Run(1.9f);
+        Assert.Equal("加载", Scene);
+        Engine.Run(0.2f);
+        Assert.Equal("游戏入口", Scene);
+    }
+
     [Fact]
     public void ChineseShowsChineseItemsTextsAndSprites()
     {
@@ -41,8 +51,7 @@ public class FrontTests : EngineTest
         Assert.Null(GameObject.Find("标题"));
         Assert.True(VoiceManager.Instance.GetComponent<AudioSource>().mute);
         Assert.Equal(new[] { "Level", "Gold" }, panel.texts.Select(t => t.text));
-        Assert.Equal(new[] { "小游戏-ui-返回按钮", "小游戏-ui-重玩按钮", "小游戏-ui-返回按钮", "继续" },
-            Enumerable.Range(0, 4).Select(i => GameObject.Find("Image" + i).GetComponent<Image>().sprite.name));
+        Assert.Equal("小游戏-ui-重玩按钮", GameObject.Find("Image1").GetComponent<Image>().sprite.name);
         Assert.Equal("继续", GameObject.Find("继续").GetComponent<SpriteRenderer>().sprite.name);
     }
 

@@ -50,8 +50,7 @@ public class NinjaTests : EngineTest
         Load("忍者小游戏", () =>
         {
             Add<LanguageMgr>("LanguageMgr").English = english;
-            Add<AudioManager>("AudioManager");
-            Add<Camera>("Main Camera");
+            Common();
             Transform scroll = Ui<NinjaScrollRect>("ScrollRect", Ui<RectTransform>("LevelMenu", null)).transform;
             Transform content = Ui<RectTransform>("Content", scroll);
             _levels = new Button[9];
@@ -94,8 +93,6 @@ public class NinjaTests : EngineTest
     private static void Click(Button button) => button.onClick.Invoke();
 
     private static string Clip(GameObject armature) => armature.GetComponent<UnityArmatureComponent>().animation.lastAnimationName;
-
-    private static int Count(string line) => Engine.Log.Count(l => l == line);
 
     private static GameObject Panel(Button[] buttons) => buttons[0].transform.parent.parent.gameObject;
 

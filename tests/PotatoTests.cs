@@ -6,34 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The potato chain (whack-a-mole, plant, dig) and the small play pieces (rinse, mosquito, quilts).</summary>
-public class PotatoTests : EngineTest, IDisposable
+public class PotatoTests : EngineTest
 {
-    private readonly List<string> _heard = new List<string>();
-    private readonly List<(string, MessageCenter.MsgHandler)> _listeners = new List<(string, MessageCenter.MsgHandler)>();
-
-    public new void Dispose()
-    {
-        _listeners.ForEach(l => MessageCenter.RemoveMsgListener(l.Item1, l.Item2));
-        base.Dispose();
-    }
-
-    /// <summary>Records each arrival of a message nobody in the game listens to, with its key.</summary>
-    private void Listen(string message)
-    {
-        MessageCenter.MsgHandler handler = e => _heard.Add(message + " " + e?.Key);
-        _listeners.Add((message, handler));
-        MessageCenter.AddMsgListener(message, handler);
-    }
-
-    private static int Count(string line) => Engine.Log.Count(l => l == line);
-
-    private static void Drag(Vector2 from, Vector2 to)
-    {
-        Engine.Press(from);
-        Engine.Move(to);
-        Engine.Release(to);
-    }
-
     /// <summary>An object with a box collider and an armature, as the plots, moles and quilts are.</summary>
     private static UnityArmatureComponent Boned(string name, Vector2 at, bool armatureOnChild = false)
     {
@@ -51,15 +25,6 @@ public class PotatoTests : EngineTest, IDisposable
         Add<ParticleSystem>("Ps", tool.transform);
         tool.Targets = targets.Select(t => t.gameObject).ToArray();
         return tool;
-    }
-
-    /// <summary>The camera for drags, the sound player and, where a script calls it, the hint finger.</summary>
-    private static void Common(bool fingerTips = false)
-    {
-        new GameObject("Main Camera", typeof(Camera));
-        new GameObject("AudioManager", typeof(AudioManager));
-        if (fingerTips)
-            Engine.Set(Add<Finger_Tips>("Finger_Tips"), "_goFinger", new GameObject("Finger"));
     }
 
     [Fact]
@@ -105,8 +70,7 @@ public class PotatoTests : EngineTest, IDisposable
         DropWaterCtrl can = null;
         Load("种土豆", () =>
         {
-            Common(true);
-            new GameObject("VoiceManager", typeof(VoiceManager));
+            Common();
             for (int i = 0; i < 4; i++)
             {
                 plots[i] = Boned("Plot", new Vector2(3 * i - 6, -2));
@@ -199,10 +163,10 @@ public class PotatoTests : EngineTest, IDisposable
     {
         PenShuiCtrl hose = null;
         SpriteRenderer water = null;
-        Listen("FinishWater");
+        List<string> finished = Listen("FinishWater");
         Load("洗土豆", () =>
         {
-            Common(true);
+            Common();
             hose = new GameObject("PenShui", typeof(Collider2D), typeof(PenShuiCtrl)).GetComponent<PenShuiCtrl>();
             Add<ParticleSystem>("Ps", hose.transform);
             water = Add<SpriteRenderer>("Water");
@@ -222,7 +186,7 @@ public class PotatoTests : EngineTest, IDisposable
         Assert.True(Printed("停止冲洗土豆音效"));
         Engine.Press(Vector3.zero);
         Engine.Run(2.1f);
-        Assert.Equal(new[] { "FinishWater " }, _heard);
+        Assert.Single(finished);
         Assert.False(ps.isPlaying);
     }
 
@@ -230,7 +194,7 @@ public class PotatoTests : EngineTest, IDisposable
     public void MosquitoDiesOnTheThirdHit()
     {
         UnityArmatureComponent bone = null;
-        Listen("MosquitoDie");
+        List<string> died = Listen("MosquitoDie");
         Load("打蚊子", () =>
         {
             Common();
@@ -256,10 +220,10 @@ public class PotatoTests : EngineTest, IDisposable
             Assert.Equal(hit == 3 ? "Hit" : null, bone.animation.lastAnimationName);
             Engine.Run(0.3f);
         }
-        Assert.Empty(_heard);
+        Assert.Empty(died);
         Engine.Run(0.7f);
         Assert.True(mosquito == null);
-        Assert.Equal(new[] { "MosquitoDie " }, _heard);
+        Assert.Single(died);
     }
 
     [Fact]
@@ -267,8 +231,7 @@ public class PotatoTests : EngineTest, IDisposable
     {
         UnityArmatureComponent quilt = null;
         Collider2D bed = null, otherBed = null;
-        Listen("FinishOne");
-        Listen("FoldQuilt");
+        List<string> finished = Listen("FinishOne"), folded = Listen("FoldQuilt");
         Load("叠被子", () =>
         {
             Common();
@@ -290,7 +253,7 @@ public class PotatoTests : EngineTest, IDisposable
         Drag(home, bed.transform.position);
         Engine.Run(0.4f);
         Assert.Equal(home, t.position);
-        Assert.Empty(_heard);
+        Assert.Empty(finished);
         MessageCenter.DispatchMessage("AllQuiltDrop");
         Drag(home, otherBed.transform.position);
         Assert.True(Printed("[Audio] 失败"));
@@ -303,6 +266,7 @@ public class PotatoTests : EngineTest, IDisposable
         Assert.Equal(new Vector3(-4, 0.5f, 0), t.position);
         Assert.Equal("After", quilt.animation.lastAnimationName);
         Assert.True(Printed("[Audio] 闪亮3"));
-        Assert.Equal(new[] { "FinishOne Quilt", "FoldQuilt Bear" }, _heard);
+        Assert.Equal(new[] { "Quilt" }, finished);
+        Assert.Equal(new[] { "Bear" }, folded);
     }
 }

@@ -1,36 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using DragonBones;
 using UnityEngine;
 using Xunit;
 
-public class SchoolTests : EngineTest, IDisposable
+public class SchoolTests : EngineTest
 {
-    private int _comics;
+    private readonly List<string> _comics;
 
     /// <summary>The education comic that PLAY_GAMEOVER_ANIM asks for is in no file: the test listens.</summary>
-    public SchoolTests() => MessageCenter.AddMsgListener("PLAY_GAMEOVER_ANIM", Comic);
-
-    private void Comic(MessageEntity message) => _comics++;
-
-    public new void Dispose()
-    {
-        MessageCenter.RemoveMsgListener("PLAY_GAMEOVER_ANIM", Comic);
-        base.Dispose();
-    }
-
-    /// <summary>Camera, voices, sounds and the hint finger, as each school scene holds them.</summary>
-    private static GameObject Common()
-    {
-        Add<Camera>("Main Camera");
-        Add<VoiceManager>("VoiceManager");
-        Add<AudioManager>("AudioManager");
-        Finger_Tips tips = Add<Finger_Tips>("Finger_Tips");
-        GameObject finger = Point("Finger", 0, 0, tips.transform).gameObject;
-        finger.SetActive(false);
-        Engine.Set(tips, "_goFinger", finger);
-        return finger;
-    }
+    public SchoolTests() => _comics = Listen("PLAY_GAMEOVER_ANIM");
 
     private static Transform Point(string name, float x, float y, Transform parent = null)
     {
@@ -47,20 +27,9 @@ public class SchoolTests : EngineTest, IDisposable
         return box;
     }
 
-    private static void Drag(Component item, Vector2 to)
-    {
-        Engine.Press(item.transform.position);
-        Engine.Move(to);
-        Engine.Release(to);
-    }
+    private static void Drag(Component item, Vector2 to) => Drag(item.transform.position, to);
 
-    private static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 2000 && !done(); i++)
-            Engine.Step();
-    }
-
-    private static int Played(string sound) => Engine.Log.Count(l => l == "[Audio] " + sound);
+    private static int Played(string sound) => Count("[Audio] " + sound);
 
     [Fact]
     public void PackTheBag()
@@ -172,9 +141,9 @@ public class SchoolTests : EngineTest, IDisposable
             Assert.Equal(5.3f, Camera.main.orthographicSize);
             Engine.Run(2 - i);
         }
-        Assert.True(GameObject.Find("Clothe(Clone)") == null && Played("闪亮2") == 1 && _comics == 0);
+        Assert.True(GameObject.Find("Clothe(Clone)") == null && Played("闪亮2") == 1 && _comics.Count == 0);
         Engine.Run(0.5f);
-        Assert.Equal(1, _comics);
+        Assert.Single(_comics);
     }
 
     [Fact]
@@ -285,7 +254,7 @@ public class SchoolTests : EngineTest, IDisposable
         // At a cone the backgrounds stop and the swipe hint shows, the first time only; a swipe drives on.
         for (int i = 0; i < 2; i++)
         {
-            Until(() => Played("刹车声") > i);
+            RunUntil(() => Played("刹车声") > i);
             float x = bgs[0].position.x;
             Engine.Run(0.5f);
             Assert.Equal(x, bgs[0].position.x);
@@ -296,17 +265,17 @@ public class SchoolTests : EngineTest, IDisposable
             Assert.True(bgs[0].position.x > x && !finger.activeSelf);
         }
         // Beside the car no swipe counts.
-        Until(() => car.transform.position.x > -3.5f);
+        RunUntil(() => car.transform.position.x > -3.5f);
         Drag(bus, bus.position + new Vector3(0, -2));
         Assert.Equal(2, Played("甩1"));
 
-        Until(() => bgs[0].position.x < 0);
+        RunUntil(() => bgs[0].position.x < 0);
         Assert.InRange(bgs[0].childCount, 1, 2);
         Assert.True(bgs[2].position.x < 0);
-        Until(() => Printed("[Audio] 闪亮3"));
+        RunUntil(() => Printed("[Audio] 闪亮3"));
         Engine.Run(2.4f);
-        Assert.Equal(0, _comics);
+        Assert.Empty(_comics);
         Engine.Run(0.2f);
-        Assert.Equal(1, _comics);
+        Assert.Single(_comics);
     }
 }

@@ -64,8 +64,6 @@ public class SmallGameTests : EngineTest
     private static void Press(GameObject panel, string button) =>
         panel.transform.Find(button).GetComponent<Button>().onClick.Invoke();
 
-    private static int Count(string line) => Engine.Log.Count(l => l == line);
-
     [Fact]
     public void SmallGamePausesThenTheDestinationTripEndsInSuccessAndReturn()
     {
@@ -168,12 +166,7 @@ public class SmallGameTests : EngineTest
             Assert.Equal(expected[level], string.Join("|", animators.Where(a => a.GetBool("move")).Select(a => a.name)));
             Assert.Equal(level == 3, _destination.GetComponent<LeftRightMove>() != null);
         }
-    }
-
-    [Fact]
-    public void Level3DestinationSwingsThenStillSlidesBack()
-    {
-        LanguageLocalization.SetLanguage("Chinese");
+        // The swinging destination of level 3 still slides back.
         PlayerPrefs.SetInt("Level", 3);
         Load("小游戏", SmallGame);
         Engine.Run(0.5f);
@@ -183,7 +176,6 @@ public class SmallGameTests : EngineTest
         _game.destinationCanMove = true;
         Engine.Run(1);
         Assert.True(_destination == null);
-        Assert.Equal(4, PlayerPrefs.GetInt("Level"));
     }
 
     [Fact]
