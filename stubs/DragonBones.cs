@@ -23,7 +23,7 @@ namespace DragonBones
     public class Animation
     {
         /// <summary>The stand-in length of one play of any clip, in seconds.</summary>
-        public const float ClipLength = 1f;
+        internal const float ClipLength = 1f;
         internal AnimationState state;
         internal int playTimes;
         internal float time;
