@@ -54,6 +54,9 @@ public class CutDrawMask : MonoBehaviour
     }
     void Update()
     {
+        //ipad控制指针跟随手指
+        if (Input.GetMouseButton(0))
+            objHandler.transform.position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
         GetInput();
     }
     /// <summary>

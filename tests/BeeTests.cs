@@ -68,13 +68,12 @@ public class BeeTests : EngineTest
         Assert.True(Printed("[Audio] 做蜜蜂1") && finger.activeSelf && At(finger.transform, 0, 1));
 
         // The handler follows the pointer: a move of 2 stamps 5 brushes from the last point to it.
-        Transform handler = mask.objHandler.transform;
         int drawn = 0;
         mask.drawing += p => drawn++;
         Engine.Press(V(0, 0));
         Assert.False(finger.activeSelf);
         Engine.Move(V(0, 0));
-        Engine.Move(handler.position = V(2, 0));
+        Engine.Move(V(2, 0));
         Transform[] brushes = Enumerable.Range(0, mask.transform.childCount).Select(mask.transform.GetChild).ToArray();
         Assert.Equal(5, brushes.Length);
         Assert.True(At(brushes[0], 0, 0) && At(brushes[4], 2, 0));
