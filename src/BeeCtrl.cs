@@ -75,10 +75,10 @@ public class BeeCtrl : MonoBehaviour
     /// </summary>
     private void UseShockWave()
     {
-        // _curSW holds only the latest wave; a second wave fired within 3 s replaces it, so only
-        // the later one is destroyed.
+        // _curSW holds only the latest wave, so each tween destroys the wave that it moved.
         _curSW = Instantiate(_preShockWave);
-        _curSW.transform.DOMoveY(6, 3f).onComplete = OnMoveComplete;
+        GameObject sw = _curSW;
+        _curSW.transform.DOMoveY(6, 3f).onComplete = () => OnMoveComplete(sw);
         Debug.Log("冲击波音效");
         AudioManager.Instance.PlayEffect("发射冰球");
     }
@@ -86,9 +86,9 @@ public class BeeCtrl : MonoBehaviour
     /// <summary>
     /// 冲击波移动结束
     /// </summary>
-    private void OnMoveComplete()
+    private void OnMoveComplete(GameObject sw)
     {
-        Destroy(_curSW);
+        Destroy(sw);
     }
 
 

@@ -283,6 +283,8 @@ public class BeeTests : EngineTest
         Assert.True(!_beeShield.activeSelf && !_cloudCtrl.IsSpeedUp && Clip == "Idle");
         _shockWave.onClick.Invoke();
         Assert.True(_waves.text == "0" && GameObject.Find("ShockWave(Clone)") != null && Printed("[Audio] 发射冰球"));
+        // A second wave in flight: each wave goes when its own move ends.
+        MessageCenter.DispatchMessage("SHOCKWAVE");
         Engine.Run(3.02f);
         Assert.True(GameObject.Find("ShockWave(Clone)") == null && !Printed("失败了"));
 
