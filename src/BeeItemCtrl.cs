@@ -52,8 +52,6 @@ public class BeeItemCtrl : ItemCtrlBase
     }
     protected override void OnTriggerEnter2D(Collider2D collision)
     {
-        // IsFail ends up depending on every target checked: a hit sets it false, but a later
-        // non-matching target in the array sets it true again.
         for (int i = 0; i < Targets.Length; i++)
         {
             if (collision.gameObject == Targets[i])
@@ -78,6 +76,7 @@ public class BeeItemCtrl : ItemCtrlBase
                 {
                     _curSp.sortingOrder -= 10;
                 }
+                break;
             }
             else
             {

@@ -9,6 +9,10 @@ public class DropWaterCtrl : ItemCtrlBase
     protected override void OnTriggerEnter2D(Collider2D collision)
     {
         base.OnTriggerEnter2D(collision);
+        if (IsFail)
+        {
+            return;
+        }
         // Uses the same PsDelayTime as the particles in the base class, so the sound starts with
         // the water.
         WaitToDoSomething.Instance.WaitForTimeToDo(PsDelayTime, () => {

@@ -92,6 +92,7 @@ public class ItemCtrlBase : MonoBehaviour
                     Finger_Tips.Instance.CloseFinger();
                 }
                 IsFail = false;
+                break;
             }else
             {
                 IsFail = true;

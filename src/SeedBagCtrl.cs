@@ -37,6 +37,10 @@ public class SeedBagCtrl : ItemCtrlBase {
     protected override void OnTriggerEnter2D(Collider2D collision)
     {
         base.OnTriggerEnter2D(collision);
+        if (IsFail)
+        {
+            return;
+        }
         _targetBone = collision.GetComponent<UnityArmatureComponent>();
         // Starts the plot clip 0.5 s after the particles.
         WaitToDoSomething.Instance.WaitForTimeToDo(PsDelayTime + 0.5f, () => 

@@ -99,7 +99,8 @@ public class PotatoTests : EngineTest
         Assert.True(Printed("[Audio] 种土豆1"));
         Drag(bag.transform.position, plants[0].transform.position);
         Assert.True(Printed("[Audio] 失败"));
-        Engine.Run(0.4f);
+        Engine.Run(1.2f);
+        Assert.Null(plants[0].animation.lastAnimationName);
         for (int i = 0; i < 4; i++)
         {
             Drag(bag.transform.position, plots[i].transform.position);
