@@ -37,7 +37,7 @@ public class BgMoveCtrl : MonoBehaviour
     {
         transform.Translate(Vector3.right * Time.deltaTime * 10);
 
-        if (Vector3.Distance(transform.position, ResetPoint.position) < 0.1f)
+        if (transform.position.x >= ResetPoint.position.x)
         {
             Debug.Log("接上背景");
             transform.position = OriginPoint.position;

@@ -6,11 +6,10 @@ public class TestMove : MonoBehaviour
     public Transform OriginPoint;
     void Update()
     {
-        // Moves right at 10 units per second; ResetPoint must lie on that path within 0.1 or it
-        // never wraps.
+        // Moves right at 10 units per second and wraps once it reaches ResetPoint's x.
         transform.Translate(Vector3.right*Time.deltaTime*10);
 
-        if (Vector3.Distance(transform.position, ResetPoint.position) < 0.1f)
+        if (transform.position.x >= ResetPoint.position.x)
         {
             transform.position = OriginPoint.position;
         }

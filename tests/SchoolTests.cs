@@ -269,7 +269,10 @@ public class SchoolTests : EngineTest
         Drag(bus, bus.position + new Vector3(0, -2));
         Assert.Equal(2, Played("甩1"));
 
+        // At a lower frame rate a frame's step passes over the reset point.
+        Time.timeScale = 1.75f;
         RunUntil(() => bgs[0].position.x < 0);
+        Time.timeScale = 1;
         Assert.InRange(bgs[0].childCount, 1, 2);
         Assert.True(bgs[2].position.x < 0);
         RunUntil(() => Printed("[Audio] 闪亮3"));
