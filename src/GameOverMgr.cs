@@ -35,9 +35,10 @@ public class GameOverMgr : MonoBehaviour {
 
     private void Start() {
         _btnRetry.onClick.AddListener(() => {
+            // The reload is delayed half a second; clicks after the first are ignored.
+            if (_isRetry)
+                return;
             Debug.Log("按钮音效");
-            // The reload is delayed half a second; repeated clicks within that window each queue
-            // another reload.
             SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(0.5f, () =>
             {
                 SceneManager.LoadScene(SceneManager.GetActiveScene().name);

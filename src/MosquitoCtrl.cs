@@ -37,7 +37,9 @@ public class MosquitoCtrl : MonoBehaviour
     private void OnMouseDown()
     {
         // Each click costs one life, so the default of 3 takes three hits. Clicks made during the
-        // Hit animation keep lowering Life.
+        // Hit animation are ignored, so it plays to its end.
+        if (Life <= 0)
+            return;
         Life -= 1;
         if(Life <= 0)
         {

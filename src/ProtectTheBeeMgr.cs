@@ -170,9 +170,9 @@ public class ProtectTheBeeMgr : MonoBehaviour
     {
         _count += 1;
         var time = 1f;
-        // Moving up a level stops once the level reaches 10, and after that the count keeps
+        // Moving up a level stops once the level reaches 9, and after that the count keeps
         // climbing without changing the level.
-        if (_count >= _levelCount && _level <= 9)
+        if (_count >= _levelCount && _level < 9)
         {
             // Waits 3 seconds instead of 1 after a level-up, leaving room for the level banner.
             time = 3f;

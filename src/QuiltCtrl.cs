@@ -32,7 +32,7 @@ public class QuiltCtrl : MoveToTarget_Base
             return;
 
         // Raises the quilt above the others while dragged, and it is lowered again when it lands
-        // on its target.
+        // on its target or is let go elsewhere.
         _bone.sortingOrder += 10;
     }
 
@@ -43,6 +43,7 @@ public class QuiltCtrl : MoveToTarget_Base
         if (!_isCanMove)
             return;
 
+        _bone.sortingOrder -= 10;
         if (_isFail)
         {
             Debug.Log("被子错误音效");
