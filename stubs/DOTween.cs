@@ -137,9 +137,3 @@ namespace DG.Tweening
         }
     }
 }
-
-namespace DG.Tweening.Core.Easing
-{
-    /// <summary>Named by a script's using directive only.</summary>
-    public static class EaseManager { }
-}
