@@ -146,7 +146,7 @@ public class CutDrawMask : MonoBehaviour
         }
         else
         {
-            newBrush = Instantiate(brush, pos, Quaternion.identity) as GameObject;
+            newBrush = Instantiate(brush, pos, Quaternion.identity);
             newBrush.transform.SetParent(this.transform, false);
         }
         if (objMat != null)

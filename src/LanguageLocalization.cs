@@ -55,7 +55,7 @@ public static class LanguageLocalization  {
     {
         string language = lang == "Chinese" ? Chinese : English;
         // Any value other than "Chinese" selects English.
-        IsChinese = lang == "Chinese" ? true : false;
+        IsChinese = lang == "Chinese";
         // Text loads only on the first call. Later calls update IsChinese and sprites but keep the
         // first language's text.
         if (_languageDict == null)

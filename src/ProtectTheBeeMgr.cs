@@ -266,10 +266,9 @@ public class ProtectTheBeeMgr : MonoBehaviour
             // Needs at least 2 entries in _preGo1, and the same holds for _preReward at r3.
             var r1 = UnityEngine.Random.Range(0, 2);
             var r2 = UnityEngine.Random.Range(0, 2);
-            GameObject go = null;
-            go = Instantiate(_preGo1[r1]) as GameObject;
+            GameObject go = Instantiate(_preGo1[r1]);
             var cc = go.GetComponent<CloudCreateObjBase>();
-            cc.IsMove = r2 == 0 ? true : false;
+            cc.IsMove = r2 == 0;
             cc.Count = UnityEngine.Random.Range(2, 5);
             cc.StayTime = UnityEngine.Random.Range(4f, 7f);
 

@@ -40,8 +40,6 @@ public class SeedGrownUp : MonoBehaviour
             _bone.animation.Play(AnimNames[_index], 1);
         }else if (msgEntity.Key == "Two")
         {
-            _animNames = new string[AnimNames2.Length];
-            System.Array.Copy(AnimNames2, _animNames, AnimNames2.Length);
             // Restarts at the first clip of the second set.
             _index = 0;
             _animNames = AnimNames2;
