@@ -148,11 +148,11 @@ public class MingZiTieMgr : MonoBehaviour
         // _targets array would never exit this loop.
         while (true)
         {
-            int _rNum = Random.Range(0, _targets.Length);
+            int rNum = Random.Range(0, _targets.Length);
 
-            if (!_randomNumList.Contains(_rNum))
+            if (!_randomNumList.Contains(rNum))
             {
-                _randomNumList.Add(_rNum);
+                _randomNumList.Add(rNum);
             }
 
             if (_randomNumList.Count >= _targets.Length)
